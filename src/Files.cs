@@ -88,6 +88,7 @@ namespace oPhotoAlbum2
                 // cut; Copy | Link (5) marks a copy.
                 byte[] bytes = new byte[] { (byte)(IsCut ? 2 : 5), 0, 0, 0 };
                 ms.Write(bytes, 0, bytes.Length);
+                ms.Position = 0;
                 dobj.SetData("Preferred DropEffect", ms);
                 Clipboard.SetDataObject(dobj);
             }
@@ -171,7 +172,7 @@ namespace oPhotoAlbum2
         {
             IDataObject dataObject=Clipboard.GetDataObject();
 
-            if(!dataObject.GetDataPresent(DataFormats.FileDrop))
+            if(dataObject == null || !dataObject.GetDataPresent(DataFormats.FileDrop))
                 return false;
 
 

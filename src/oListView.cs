@@ -62,6 +62,9 @@ namespace oPhotoAlbum2
             // this call.
             il.ImageSize = new Size(80, 60);
             il.ColorDepth = ColorDepth.Depth24Bit;
+            // Creating the handle makes the list copy each added image, so the callers may
+            // dispose theirs.
+            IntPtr hImageList = il.Handle;
 
         }
 
@@ -89,8 +92,15 @@ namespace oPhotoAlbum2
         {
             this.Dispose();
 
+            this.il = new ImageList();
+            lv.LargeImageList = il;
             this.il.ImageSize = new Size(w, h);
             this.il.ColorDepth = ColorDepth.Depth24Bit;
+            IntPtr hImageList = il.Handle;
+
+            thumb = new Thumbnail(w, h);
+            fs = new Files();
+            listFileInfo = new List<FileInfo>();
         }
 
         /// <summary>
@@ -675,14 +685,14 @@ namespace oPhotoAlbum2
                     string.IsNullOrEmpty(listFileInfo[0].FullName.ToString()))
                 {
 
-                    switch (listFileInfo[i + 1].Extension.ToLower())
+                    switch (listFileInfo[i].Extension.ToLower())
                     {
                         case ".bmp":
                         case ".jpg":
                         case ".png":
                         case ".pdf":
                             {
-                                strFirstFilePath = listFileInfo[i + 1].FullName;
+                                strFirstFilePath = listFileInfo[i].FullName;
                             }
                             break;
                     }               

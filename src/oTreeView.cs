@@ -37,11 +37,11 @@ namespace oPhotoAlbum2
         {
             string path=ParNode.Tag.ToString();
 
-            // The trailing backslash lets LastIndexOf below find where the child name starts. For
-            // example, "C:\Photos" becomes "C:\Photos\", and the child "C:\Photos\Trip" gets the
-            // text "Trip".
-            if (path.Substring(path.Length - 1) != "\\")
-                path += "\\";
+            // The trailing separator lets LastIndexOf below find where the child name starts. For
+            // example, "/photos" becomes "/photos/" (on Windows "C:\Photos\"), and the child
+            // "/photos/Trip" gets the text "Trip".
+            if (path.Substring(path.Length - 1) != Path.DirectorySeparatorChar.ToString())
+                path += Path.DirectorySeparatorChar;
 
             // A node that already has children is not enumerated again, so repeated calls add no
             // duplicates.
@@ -61,7 +61,7 @@ namespace oPhotoAlbum2
                 foreach (string str in dirs)
                 {
                     tChild = new TreeNode();
-                    tChild.Text = str.Substring(path.LastIndexOf("\\") + 1);
+                    tChild.Text = str.Substring(path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                     tChild.ImageIndex = 2;
                     tChild.SelectedImageIndex = 1;
                     tChild.Tag = str;

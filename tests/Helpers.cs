@@ -26,6 +26,40 @@ namespace oPhotoAlbum2.Tests
         }
     }
 
+    /// <summary>A ListView whose label edit can be ended from a test.</summary>
+    class EditableListView : ListView
+    {
+        public void EndEdit(int item, string label)
+        {
+            OnAfterLabelEdit(new LabelEditEventArgs(item, label));
+        }
+    }
+
+    /// <summary>A shown window holding a ListView, as the caller hands it to oListView.</summary>
+    class Album : IDisposable
+    {
+        public readonly MessageForm Form = new MessageForm();
+        public readonly EditableListView List = new EditableListView();
+        public readonly oListView View;
+
+        public Album()
+        {
+            Form.Controls.Add(List);
+            View = new oListView(List);
+            Form.Show();
+        }
+
+        public Bitmap Image(int index)
+        {
+            return (Bitmap)List.LargeImageList.Images[index];
+        }
+
+        public void Dispose()
+        {
+            Form.Dispose();
+        }
+    }
+
     static class Helpers
     {
         public static string NewFolder()

@@ -20,6 +20,11 @@ namespace oPhotoAlbum2.Tests
                 Assert.True(Helpers.WaitFor(() => form.Received.Any(m => m.Key == 0x5000)));
                 Assert.Equal(png, form.Received.First(m => m.Key == 0x5000).Value);
                 Assert.DoesNotContain(form.Received, m => m.Value.EndsWith("y.txt"));
+
+                watch.StopWatch();
+                Helpers.Picture(folder, "z.png");
+                Helpers.WaitFor(() => form.Received.Any(m => m.Value.EndsWith("z.png")));
+                Assert.DoesNotContain(form.Received, m => m.Value.EndsWith("z.png"));
                 watch.Dispose();
             }
         }
