@@ -2,12 +2,16 @@ using System;
 using System.IO;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace oPhotoAlbum2
 {
     public class Thumbnail
     {
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         private int rcWidth;
         private int rcHeight;
 
@@ -34,9 +38,9 @@ namespace oPhotoAlbum2
             // The file path is read only when hbit is zero.
             if (hbit == IntPtr.Zero)
             {
-                // This retries every 500 ms while the file cannot be opened, for example while
-                // another process is still writing it, and it also reopens the file while it is
-                // empty.
+                // This retries every 500 ms while the file exists but cannot be opened, for example
+                // while another process is still writing it, and it also reopens the file while it
+                // is empty. A missing or unreadable file gives no thumbnail.
                 while (true)
                 {
                     try
@@ -48,13 +52,23 @@ namespace oPhotoAlbum2
                         }
                         fs.Close();
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        if (ex is UnauthorizedAccessException || !File.Exists(strFilePath))
+                            return null;
                         System.Threading.Thread.Sleep(500);
                     }
                 }
                 
-                new_img = Image.FromStream(fs, true, false);
+                try
+                {
+                    new_img = Image.FromStream(fs, true, false);
+                }
+                catch
+                {
+                    fs.Close();
+                    throw;
+                }
             }
             else
             {
@@ -97,7 +111,9 @@ namespace oPhotoAlbum2
             imgOut = new Bitmap(rcWidth, rcHeight);
 
             //解像度設定
-            imgOut.SetResolution(new_img.HorizontalResolution, new_img.VerticalResolution);
+            // A picture saved without a resolution reports 0, and the output keeps the default.
+            if (new_img.HorizontalResolution > 0 && new_img.VerticalResolution > 0)
+                imgOut.SetResolution(new_img.HorizontalResolution, new_img.VerticalResolution);
 
             Graphics g = System.Drawing.Graphics.FromImage(imgOut);
             //背景色をばら撒く
@@ -137,6 +153,7 @@ namespace oPhotoAlbum2
             // The returned image comes from a GDI bitmap handle, not from the stream, so it holds
             // no lock on the file.
             Image retImage = Image.FromHbitmap(hbmp);
+            DeleteObject(hbmp);
 
             return retImage;
 

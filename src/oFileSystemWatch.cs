@@ -106,6 +106,7 @@ namespace oPhotoAlbum2
             //二重発行の抑止
             if (OldFilePath.EndsWith("tmp", true, null))
             {
+                OldFilePath = e.FullPath;
                 return;
             }
             OldFilePath = e.FullPath;
@@ -155,11 +156,13 @@ namespace oPhotoAlbum2
         }
 
         /// <summary>
-        /// Directories from earlier calls stay in strWatchDirs, so each call builds watchers for
-        /// all of them.
+        /// Directories from earlier calls stay in strWatchDirs, so each call replaces the earlier
+        /// watchers with new ones for all of them.
         /// </summary>
         public void StartWatch(params string[] strWatchDirectories)
         {
+            Dispose();
+
             //監視ディレクトリを追加
             foreach (string strWatchDirectory in strWatchDirectories)
             {

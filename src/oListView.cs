@@ -208,9 +208,10 @@ namespace oPhotoAlbum2
                             break;
 
                         // Unsupported extensions are skipped before anything is added to the view,
-                        // listFileInfo or the image list.
+                        // listFileInfo or the image list, and give back their image index.
                         default: //不添加其他类型的文件
                             {
+                                nItemCount--;
                                 continue;
                             }
                     }
@@ -331,7 +332,7 @@ namespace oPhotoAlbum2
             FileInfo fileInfo = new FileInfo(strFilePath);
             listFileInfo.Add(fileInfo);
 
-            imgtest = imageThumbnail;
+            imgtest = (Image)imageThumbnail.Clone();
 
             switch (fileInfo.Extension.ToLower())
             {
@@ -367,6 +368,7 @@ namespace oPhotoAlbum2
         Graphics g=   Graphics.FromHwnd(ptir);
         Rectangle rTest = new Rectangle(0, 0, 200, 200);
         g.DrawImage(imgtest,rTest);
+        g.Dispose();
 
 
         }
@@ -892,7 +894,6 @@ namespace oPhotoAlbum2
 
                 int index = itemTemp.Index;
                 string strFilePath = listFileInfo[index].FullName;
-                listFileInfo.RemoveAt(index);
 
 
                 if (Directory.Exists(strFilePath))
@@ -903,6 +904,7 @@ namespace oPhotoAlbum2
                 {
                     File.Delete(strFilePath);
                 }
+                listFileInfo.RemoveAt(index);
 
                 // Removing an image shifts every later image down by one slot, so later items must
                 // point one slot lower.
@@ -937,9 +939,9 @@ namespace oPhotoAlbum2
             int index = itemTemp.Index;
 
             string strFullName = listFileInfo[index].FullName;
-            listFileInfo.RemoveAt(index);
 
             File.Delete(strFullName);
+            listFileInfo.RemoveAt(index);
             
             for (int j = itemTemp.Index + 1; j < lv.Items.Count; j++)
             {
@@ -1035,9 +1037,12 @@ namespace oPhotoAlbum2
             Image image = null;
 
             image = GetThumbnailEx(strFilePath, new IntPtr(0));
+            if (image == null)
+                return;
 
             // Relies on the image slot having the same position as the item.
             il.Images[nItemIndex] = image;
+            image.Dispose();
 
             lv.RedrawItems(nItemIndex, nItemIndex, false);
         }

@@ -42,6 +42,11 @@ namespace oPhotoAlbum2.Tests
                 Assert.Equal("PDF", album.List.FindItemWithText("b.pdf").SubItems[1].Text);
                 Assert.Equal(3, album.List.LargeImageList.Images.Count);
                 Assert.Contains(album.Form.Received, m => m.Key == 0x6000);
+
+                // Skipped files, wherever the folder lists them, leave every item on its own tile.
+                string mixed = Folder(Enumerable.Range(0, 8).SelectMany(i => new[] { i + ".txt", i + ".png" }).ToArray());
+                album.View.AddItems2ListView(album.Form.Handle, mixed);
+                Assert.Equal(Enumerable.Range(0, 8), album.List.Items.Cast<ListViewItem>().Select(i => i.ImageIndex));
             }
         }
 

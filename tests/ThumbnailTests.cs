@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace oPhotoAlbum2.Tests
@@ -16,6 +18,7 @@ namespace oPhotoAlbum2.Tests
                 using (Graphics g = Graphics.FromImage(bmp))
                     g.Clear(Color.Red);
                 bmp.Save(path);
+                bmp.Save(Path.ChangeExtension(path, ".bmp"), ImageFormat.Bmp);
             }
 
             using (Bitmap thumb = new Bitmap(new Thumbnail(160, 120).GetThumbnail(path, IntPtr.Zero)))
@@ -29,6 +32,15 @@ namespace oPhotoAlbum2.Tests
                 Assert.Equal(Color.White.ToArgb(), thumb.GetPixel(80, 119).ToArgb());
             }
             File.Delete(path);
+
+            // A BMP saved here carries no resolution.
+            using (Bitmap thumb = (Bitmap)new Thumbnail(160, 120).GetThumbnail(Path.ChangeExtension(path, ".bmp"), IntPtr.Zero))
+                Assert.Equal(Color.Red.ToArgb(), thumb.GetPixel(80, 60).ToArgb());
+
+            // A file that is gone gives no thumbnail instead of a wait without end.
+            Task<Image> missing = Task.Run(() => new Thumbnail(160, 120).GetThumbnail(path, IntPtr.Zero));
+            Assert.True(missing.Wait(5000));
+            Assert.Null(missing.Result);
         }
     }
 }

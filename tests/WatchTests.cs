@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace oPhotoAlbum2.Tests
@@ -14,6 +15,7 @@ namespace oPhotoAlbum2.Tests
             {
                 oFileSystemWatch watch = new oFileSystemWatch(form.Handle, ".png");
                 watch.StartWatch(folder);
+                watch.StartWatch(Helpers.NewFolder());
                 File.WriteAllText(Path.Combine(folder, "y.txt"), "text");
                 string png = Helpers.Picture(folder, "x.png");
 
@@ -25,6 +27,29 @@ namespace oPhotoAlbum2.Tests
                 Helpers.Picture(folder, "z.png");
                 Helpers.WaitFor(() => form.Received.Any(m => m.Value.EndsWith("z.png")));
                 Assert.DoesNotContain(form.Received, m => m.Value.EndsWith("z.png"));
+                Assert.Single(form.Received, m => m.Key == 0x5000);
+                watch.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ATemporaryFileDropsOnlyTheNextDeletion()
+        {
+            string folder = Helpers.NewFolder();
+            string first = Helpers.Picture(folder, "a.png");
+            string second = Helpers.Picture(folder, "b.png");
+            using (MessageForm form = new MessageForm())
+            {
+                oFileSystemWatch watch = new oFileSystemWatch(form.Handle, ".png");
+                watch.StartWatch(folder);
+                File.WriteAllText(Path.Combine(folder, "save.tmp"), "text");
+                Thread.Sleep(1000);
+                File.Delete(first);
+                Thread.Sleep(1000);
+                File.Delete(second);
+
+                Assert.True(Helpers.WaitFor(() => form.Received.Any(m => m.Key == 0x5001)));
+                Assert.Equal(second, form.Received.Single(m => m.Key == 0x5001).Value);
                 watch.Dispose();
             }
         }
