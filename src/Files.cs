@@ -84,9 +84,9 @@ namespace oPhotoAlbum2
                 DataObject dobj = new DataObject();
                 dobj.SetFileDropList(strFilePaths);
                 MemoryStream ms = new MemoryStream(4);
-                // "Preferred DropEffect" holds a 4-byte DragDropEffects value. Move (2) marks a
-                // cut; Copy | Link (5) marks a copy.
-                byte[] bytes = new byte[] { (byte)(IsCut ? 2 : 5), 0, 0, 0 };
+                // "Preferred DropEffect" holds a 4-byte DragDropEffects value. Move marks a cut;
+                // Copy | Link marks a copy.
+                byte[] bytes = new byte[] { (byte)(IsCut ? DragDropEffects.Move : DragDropEffects.Copy | DragDropEffects.Link), 0, 0, 0 };
                 ms.Write(bytes, 0, bytes.Length);
                 ms.Position = 0;
                 dobj.SetData("Preferred DropEffect", ms);

@@ -117,7 +117,7 @@ namespace oPhotoAlbum2
 
             Graphics g = System.Drawing.Graphics.FromImage(imgOut);
             //背景色をばら撒く
-            Color clrBack = Color.FromArgb(255, 255, 255, 255);
+            Color clrBack = Color.White;
             // This fills the margins left by centering with white.
             g.Clear(clrBack);
 

@@ -395,7 +395,7 @@ namespace oPhotoAlbum2
                 }
 
                 Image imageThumbnail = null;
-                imageThumbnail = GetThumbnailEx(listFileInfo[i].FullName, new IntPtr(0));
+                imageThumbnail = GetThumbnailEx(listFileInfo[i].FullName, IntPtr.Zero);
 
                 if (imageThumbnail != null)
                 {
@@ -860,7 +860,7 @@ namespace oPhotoAlbum2
 
                 // Each pasted file is appended at the end, keeping the view, listFileInfo and the
                 // image list aligned.
-                LoadDoc2ListView(strDestFilePath, new IntPtr(0));
+                LoadDoc2ListView(strDestFilePath, IntPtr.Zero);
 
 
 
@@ -988,7 +988,7 @@ namespace oPhotoAlbum2
            
 
 
-           LoadDoc2ListView(strFilePath, new IntPtr(0));
+           LoadDoc2ListView(strFilePath, IntPtr.Zero);
 
         }
 
@@ -1036,7 +1036,7 @@ namespace oPhotoAlbum2
 
             Image image = null;
 
-            image = GetThumbnailEx(strFilePath, new IntPtr(0));
+            image = GetThumbnailEx(strFilePath, IntPtr.Zero);
             if (image == null)
                 return;
 
