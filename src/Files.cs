@@ -115,7 +115,7 @@ namespace oPhotoAlbum2
                 return false;
 
             //从剪切板中取出的文件所在的目录
-            string strSourceFilePath = null;
+            string strSourceFileDir = null;
             
             //文件名
             string strfileName=null;
@@ -127,7 +127,7 @@ namespace oPhotoAlbum2
             {
                 strSourceFile = str;
 
-                strSourceFilePath=Path.GetDirectoryName(str);
+                strSourceFileDir=Path.GetDirectoryName(str);
 
                 strfileName=Path.GetFileName(str);
 
@@ -135,7 +135,7 @@ namespace oPhotoAlbum2
 
                 //如果是复制到同一文件夹且文件已存在
                 //则产生重命名的文件名如:复件_seed.abm,复件_复件_seed.abm
-                if (strSourceFilePath == strDestFileDir && !overWrite)
+                if (strSourceFileDir == strDestFileDir && !overWrite)
                 {
                     string strDestFileName = "复件_";
                     while(File.Exists(strDestFilePath))

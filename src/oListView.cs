@@ -789,10 +789,10 @@ namespace oPhotoAlbum2
 
             bool bIsCut = fs.IsDataFromCutInClipboard();
 
-            string strFilePath;
+            string strDestDir;
             string strSrcFileDir=null;
             string strFileName=null;
-            string strFileNmaeWithNoEx = null;
+            string strFileNameWithNoEx = null;
 
             string strDestFileName= null;
             string strExtTemp = null;
@@ -801,7 +801,7 @@ namespace oPhotoAlbum2
                 string strDestFilePath = null;//要粘贴到的的路径
                 strSrcFileDir = Path.GetDirectoryName(strSourceFile);
                 strFileName = Path.GetFileName(strSourceFile);         
-                strFileNmaeWithNoEx=Path.GetFileNameWithoutExtension(strSourceFile);
+                strFileNameWithNoEx=Path.GetFileNameWithoutExtension(strSourceFile);
 
                 strExtTemp=Path.GetExtension(strSourceFile).ToLower();
 
@@ -811,34 +811,34 @@ namespace oPhotoAlbum2
                     case ".png":
                     case ".bmp":
                         {
-                            strFilePath = strDestFileDir[0];
+                            strDestDir = strDestFileDir[0];
                         } break;
                     case ".pdf":
                         {
-                            strFilePath = strDestFileDir[1];
+                            strDestDir = strDestFileDir[1];
                         } break;
                     case ".avi":
                         {
-                            strFilePath = strDestFileDir[2];
+                            strDestDir = strDestFileDir[2];
                         } break;
                     case ".rtf":
                         {
-                            strFilePath = strDestFileDir[3];
+                            strDestDir = strDestFileDir[3];
                         } break;
                     default:
                         continue;
 
 
                 }
-                strDestFilePath = Path.Combine(strFilePath, strFileName);
+                strDestFilePath = Path.Combine(strDestDir, strFileName);
 
                 //如果在同一文件夹里粘贴且文件已存在，就重命名如lena_1.bmp,lena_2.bmp
                 int nCopyCount=0;              
                 while (File.Exists(strDestFilePath))
                 {
                     nCopyCount++;
-                    strDestFileName = strFileNmaeWithNoEx + "_" + nCopyCount.ToString() + strExtTemp;
-                    strDestFilePath = Path.Combine(strFilePath, strDestFileName);
+                    strDestFileName = strFileNameWithNoEx + "_" + nCopyCount.ToString() + strExtTemp;
+                    strDestFilePath = Path.Combine(strDestDir, strDestFileName);
                 }
                    
 
@@ -846,7 +846,7 @@ namespace oPhotoAlbum2
                 if (bIsCut)                
                 {
                     //如果相同
-                    if (strSrcFileDir == strFilePath)
+                    if (strSrcFileDir == strDestDir)
                     {
                         Clipboard.Clear();
                         return;

@@ -18,15 +18,15 @@ namespace oPhotoAlbum2
             this.tv = tree;
             // The tree is filled as soon as this wrapper is built, and any existing nodes are
             // removed.
-            ListDrivers();
+            ListDrives();
         }
         #endregion
 
         #region　メソッド
         /// <summary>
-        /// Driver名をリストアップ
+        /// Drive名をリストアップ
         /// </summary>
-        private void ListDrivers()
+        private void ListDrives()
         {
             tv.Nodes.Clear();
 
