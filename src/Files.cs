@@ -107,9 +107,7 @@ namespace oPhotoAlbum2
             if (strDestFileDir == null)
                 return false;
 
-            StringCollection strC = new StringCollection();
-
-            strC = Clipboard.GetFileDropList();
+            StringCollection strC = Clipboard.GetFileDropList();
 
             if (strC == null)
                 return false;
@@ -122,14 +120,11 @@ namespace oPhotoAlbum2
 
             //要粘贴到的路径
             string strDestFilePath = null;
-            string strSourceFile=null;
-            foreach (string str in strC)
+            foreach (string strSourceFile in strC)
             {
-                strSourceFile = str;
+                strSourceFileDir=Path.GetDirectoryName(strSourceFile);
 
-                strSourceFileDir=Path.GetDirectoryName(str);
-
-                strfileName=Path.GetFileName(str);
+                strfileName=Path.GetFileName(strSourceFile);
 
                 strDestFilePath=Path.Combine(strDestFileDir,strfileName);
 
@@ -205,9 +200,7 @@ namespace oPhotoAlbum2
             if (strFileTypes == null)       
                 return true;       
 
-            StringCollection strC = new StringCollection();
-
-            strC = Clipboard.GetFileDropList();
+            StringCollection strC = Clipboard.GetFileDropList();
             if (strC == null)
                 return false;
 

@@ -84,8 +84,8 @@ namespace oPhotoAlbum2
             float fScale = 0;
 
             //指定した領域内に収まるように画像の倍率を取得
-            float rateX = (float)rcWidth / (float)iImageW;
-            float rateY = (float)rcHeight / (float)iImageH;
+            float rateX = (float)rcWidth / iImageW;
+            float rateY = (float)rcHeight / iImageH;
             int dx = 0;
             int dy = 0;
 
@@ -107,8 +107,7 @@ namespace oPhotoAlbum2
             int iDrawH = (int)(iImageH * fScale);
 
             //縮小画像描画用の矩形を生成
-            Bitmap imgOut = null;
-            imgOut = new Bitmap(rcWidth, rcHeight);
+            Bitmap imgOut = new Bitmap(rcWidth, rcHeight);
 
             //解像度設定
             // A picture saved without a resolution reports 0, and the output keeps the default.

@@ -124,8 +124,7 @@ namespace oPhotoAlbum2
             // tmpファイルの入力
             if (e.OldFullPath.EndsWith("tmp", true, null))
             {
-                string oldname = e.FullPath;
-                SendMessage(hwndMsg, WM_FILESYSTEM_RENAMED, e.FullPath, oldname);               
+                SendMessage(hwndMsg, WM_FILESYSTEM_RENAMED, e.FullPath, e.FullPath);               
                 return;
             }
             OldFilePath = e.FullPath;

@@ -312,8 +312,7 @@ namespace oPhotoAlbum2
         /// </summary>
         public void LoadDoc2ListView(string strFilePath,IntPtr  hbit)
         {
-            Image imageThumbnail = null;
-            imageThumbnail = GetThumbnailEx(strFilePath,hbit);
+            Image imageThumbnail = GetThumbnailEx(strFilePath,hbit);
             if (imageThumbnail == null)
                 return;
 
@@ -394,8 +393,7 @@ namespace oPhotoAlbum2
                     lv.Refresh();
                 }
 
-                Image imageThumbnail = null;
-                imageThumbnail = GetThumbnailEx(listFileInfo[i].FullName, IntPtr.Zero);
+                Image imageThumbnail = GetThumbnailEx(listFileInfo[i].FullName, IntPtr.Zero);
 
                 if (imageThumbnail != null)
                 {
@@ -619,7 +617,6 @@ namespace oPhotoAlbum2
 
             int index = itemTemp.Index;
 
-            int nItemCount = listFileInfo.Count;
             for (int i = index-1; i >=0; i--)
             {
                 switch (listFileInfo[i].Extension.ToLower())
@@ -684,7 +681,7 @@ namespace oPhotoAlbum2
             for (int i = 0; i < lv.Items.Count;i++ )
             {
                 if (string.IsNullOrEmpty(strFirstFilePath) ||
-                    string.IsNullOrEmpty(listFileInfo[0].FullName.ToString()))
+                    string.IsNullOrEmpty(listFileInfo[0].FullName))
                 {
 
                     switch (listFileInfo[i].Extension.ToLower())
@@ -778,8 +775,7 @@ namespace oPhotoAlbum2
         /// </summary>
         public void PasteFilesFromClipboard(bool overWrite,params string[] strDestFileDir)
         {
-            StringCollection strC = new StringCollection();
-            strC = Clipboard.GetFileDropList();
+            StringCollection strC = Clipboard.GetFileDropList();
          
 
             if(strC==null)
@@ -884,8 +880,6 @@ namespace oPhotoAlbum2
         /// </summary>
         public void DeleteFiles()
         {
-            int nSelectedItemCount = lv.SelectedItems.Count;
-
             while (lv.SelectedItems.Count>0)
             {
                 ListViewItem itemTemp = lv.SelectedItems[0];
@@ -1034,9 +1028,7 @@ namespace oPhotoAlbum2
 
             int nItemIndex = itemTemp.Index;
 
-            Image image = null;
-
-            image = GetThumbnailEx(strFilePath, IntPtr.Zero);
+            Image image = GetThumbnailEx(strFilePath, IntPtr.Zero);
             if (image == null)
                 return;
 
