@@ -86,7 +86,8 @@ namespace oPhotoAlbum2
                 MemoryStream ms = new MemoryStream(4);
                 // "Preferred DropEffect" holds a 4-byte DragDropEffects value. Move marks a cut;
                 // Copy | Link marks a copy.
-                byte[] bytes = new byte[] { (byte)(IsCut ? DragDropEffects.Move : DragDropEffects.Copy | DragDropEffects.Link), 0, 0, 0 };
+                DragDropEffects effect = IsCut ? DragDropEffects.Move : DragDropEffects.Copy | DragDropEffects.Link;
+                byte[] bytes = new byte[] { (byte)effect, 0, 0, 0 };
                 ms.Write(bytes, 0, bytes.Length);
                 ms.Position = 0;
                 dobj.SetData("Preferred DropEffect", ms);
